@@ -29,8 +29,6 @@ namespace DorviRix.Tests
 
     public class ProgramTests : IClassFixture<ServicoFixture>
     {
-        public ProgramTests(ServicoFixture servico) { }
-
         public static Process Mono(string exe, string diretorio)
         {
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\"")

@@ -3,7 +3,6 @@
 // into tasks and writes a result file naming them, but runs no codein or codeout anywhere. The
 // result files are served over HTTP on a second port, since ServiceHost holds the first alone.
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.ServiceModel;
@@ -17,7 +16,12 @@ namespace DorviRix.CalvaVel
         const string EnderecoArquivos = "http://localhost:8734/";
 
         static readonly string DiretorioResultados = Path.Combine(Path.GetTempPath(), "CalvaVel");
-        static readonly ConcurrentDictionary<string, string> Arquivos = new ConcurrentDictionary<string, string>();
+
+        // The result file of a key, or of the name in a request's path; GetFileName keeps it in the folder.
+        static string Arquivo(string nome)
+        {
+            return Path.Combine(DiretorioResultados, Path.GetFileName(nome));
+        }
 
         public string Run(double n, string codein, string codeout, double npt)
         {
@@ -36,21 +40,18 @@ namespace DorviRix.CalvaVel
             resultado.AppendLine(codeout);
 
             string key = Guid.NewGuid().ToString();
-            string arquivo = key + ".txt";
-            File.WriteAllText(Path.Combine(DiretorioResultados, arquivo), resultado.ToString());
-            Arquivos[key] = arquivo;
+            File.WriteAllText(Arquivo(key + ".txt"), resultado.ToString());
             return key;
         }
 
         public string Check(string key)
         {
-            return Arquivos.ContainsKey(key) ? "finished" : "Error: key desconhecida.";
+            return File.Exists(Arquivo(key + ".txt")) ? "finished" : "Error: key desconhecida.";
         }
 
         public string Result(string key)
         {
-            string arquivo;
-            return Arquivos.TryGetValue(key, out arquivo) ? EnderecoArquivos + arquivo : "Error: key desconhecida.";
+            return EnderecoArquivos + key + ".txt";
         }
 
         static void Main(string[] args)
@@ -69,7 +70,7 @@ namespace DorviRix.CalvaVel
             while (true)
             {
                 HttpListenerContext contexto = http.GetContext();
-                string arquivo = Path.Combine(DiretorioResultados, Path.GetFileName(contexto.Request.Url.AbsolutePath));
+                string arquivo = Arquivo(contexto.Request.Url.AbsolutePath);
                 if (File.Exists(arquivo))
                 {
                     byte[] conteudo = File.ReadAllBytes(arquivo);
