@@ -40,7 +40,7 @@ namespace DorviRix
             double Nminmax = 0;
             while (true)
             {
-                bool lêuminteirofica = true;
+                bool entradaValida = true;
                 System.Console.Write("Digite o número de realizações desejado: ");
                 String entrada = System.Console.ReadLine();
                 try
@@ -49,15 +49,15 @@ namespace DorviRix
                 }
                 catch
                 {
-                    lêuminteirofica = false;
+                    entradaValida = false;
                 }
                 // A failed parse leaves the value from the previous attempt, so these checks may
                 // run on it; the flag already marks the input invalid.
-                if (Nminmax < 0) lêuminteirofica = false;
+                if (Nminmax < 0) entradaValida = false;
                 // Rejects fractional input such as 2.5, since Truncate(2.5) = 2 < 2.5; whole
                 // values like 1e3 still pass.
-                if (Math.Truncate(Nminmax) < Nminmax) lêuminteirofica = false;
-                if (lêuminteirofica) break;
+                if (Math.Truncate(Nminmax) < Nminmax) entradaValida = false;
+                if (entradaValida) break;
                 System.Console.WriteLine("O valor informato não é um número válido!");
             }
 
@@ -66,7 +66,7 @@ namespace DorviRix
             double N = 0;
             while (true)
             {
-                bool lêuminteirofica = true;
+                bool entradaValida = true;
                 System.Console.Write("Digite o número de realizações máximo por tarefa (máximo de 2h por tarefa): ");
                 String entrada = System.Console.ReadLine();
                 try
@@ -75,14 +75,14 @@ namespace DorviRix
                 }
                 catch
                 {
-                    lêuminteirofica = false;
+                    entradaValida = false;
                 }
-                if (N < 0) lêuminteirofica = false;
-                if (Math.Truncate(N) < N) lêuminteirofica = false;
+                if (N < 0) entradaValida = false;
+                if (Math.Truncate(N) < N) entradaValida = false;
                 // The per-task count cannot exceed the total, e.g. a total of 100 allows 0 to 100
                 // per task.
-                if (N > Nminmax) lêuminteirofica = false;
-                if (lêuminteirofica) break;
+                if (N > Nminmax) entradaValida = false;
+                if (entradaValida) break;
                 System.Console.WriteLine("O valor informato não é um número válido!");
             }
 
