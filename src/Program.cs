@@ -37,7 +37,7 @@ namespace DorviRix
                 }
             }
 
-            double Nminmax = 0;
+            double NRealizacoes = 0;
             while (true)
             {
                 bool entradaValida = true;
@@ -45,7 +45,7 @@ namespace DorviRix
                 String entrada = System.Console.ReadLine();
                 try
                 {
-                    Nminmax = double.Parse(entrada);
+                    NRealizacoes = double.Parse(entrada);
                 }
                 catch
                 {
@@ -53,17 +53,17 @@ namespace DorviRix
                 }
                 // A failed parse leaves the value from the previous attempt, so these checks may
                 // run on it; the flag already marks the input invalid.
-                if (Nminmax < 0) entradaValida = false;
+                if (NRealizacoes < 0) entradaValida = false;
                 // Rejects fractional input such as 2.5, since Truncate(2.5) = 2 < 2.5; whole
                 // values like 1e3 still pass.
-                if (Math.Truncate(Nminmax) < Nminmax) entradaValida = false;
+                if (Math.Truncate(NRealizacoes) < NRealizacoes) entradaValida = false;
                 if (entradaValida) break;
                 System.Console.WriteLine("O valor informato não é um número válido!");
             }
 
             System.Console.WriteLine("");
 
-            double N = 0;
+            double NPorTarefa = 0;
             while (true)
             {
                 bool entradaValida = true;
@@ -71,17 +71,17 @@ namespace DorviRix
                 String entrada = System.Console.ReadLine();
                 try
                 {
-                    N = double.Parse(entrada);
+                    NPorTarefa = double.Parse(entrada);
                 }
                 catch
                 {
                     entradaValida = false;
                 }
-                if (N < 0) entradaValida = false;
-                if (Math.Truncate(N) < N) entradaValida = false;
+                if (NPorTarefa < 0) entradaValida = false;
+                if (Math.Truncate(NPorTarefa) < NPorTarefa) entradaValida = false;
                 // The per-task count cannot exceed the total, e.g. a total of 100 allows 0 to 100
                 // per task.
-                if (N > Nminmax) entradaValida = false;
+                if (NPorTarefa > NRealizacoes) entradaValida = false;
                 if (entradaValida) break;
                 System.Console.WriteLine("O valor informato não é um número válido!");
             }
@@ -110,12 +110,12 @@ namespace DorviRix
             System.Console.WriteLine(codeout);
             System.Console.WriteLine("");
             System.Console.WriteLine("--------------------------- n ----------------------------");
-            System.Console.WriteLine(Nminmax.ToString()+ " realizadoções");
+            System.Console.WriteLine(NRealizacoes.ToString()+ " realizadoções");
             System.Console.WriteLine("");
             System.Console.WriteLine("==========================================================");
 
             System.Console.WriteLine("A simulação está sendo enviada para nuvem...");
-            string result = C.Run(Nminmax, codein, codeout, N);
+            string result = C.Run(NRealizacoes, codein, codeout, NPorTarefa);
             // A reply shorter than five characters makes Substring throw, so any non-error result
             // must be at least that long; otherwise the reply is taken as the job key.
             if(result.Substring(0,5)=="Error")
